@@ -57,7 +57,7 @@ namespace OsdExample_CSharp
             public bool LedMode { get; set; }
             [Option('p', "panel-touch-assignment", Default = false, HelpText = "-p Get panel touch assignment \n-p <#mode>\n\t\t0 --> disable\n\t\t1 --> enable")]
             public bool PanelTouchControl { get; set; }
-            [Option('o', "osd-config", Default = false, HelpText = "-p Get osd config \n-p <#mode>\n\t\t0 --> disable\n\t\t1 --> enable")]
+            [Option('o', "osd-config", Default = false, HelpText = "-o Get osd config \n-o <#mode>\n\t\t0 --> disable\n\t\t1 --> enable")]
             public bool OSDConfig { get; set; }
         }
         /// <summary>
