@@ -157,37 +157,37 @@ namespace OsdExample_CSharp
         /// </summary>
         static void RunOptions(Options opts)
         {
-            OsdExample_CSharp.Program.Action_Struct action = new OsdExample_CSharp.Program.Action_Struct();
+            Action_Struct action = new Action_Struct();
             action.setValue = inputnumber;
             action.mode = inputmode;
 
             if (opts.Brightness == true)
             {
                 if(inputValue != string.Empty)
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.SET_BLI;
+                    action.type = (int)Action_Type.SET_BLI;
                 else
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.GET_BLI;
+                    action.type = (int)Action_Type.GET_BLI;
             }
             else if (opts.LightSensor == true)
             {
                 if (inputValue != string.Empty)
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.SET_LSC;
+                    action.type = (int)Action_Type.SET_LSC;
                 else
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.GET_LSC;
+                    action.type = (int)Action_Type.GET_LSC;
             }
             else if (opts.TouchControlButton == true)
             {
                 if (inputValue != string.Empty)
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.SET_TCB;
+                    action.type = (int)Action_Type.SET_TCB;
                 else
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.GET_TCB;
+                    action.type = (int)Action_Type.GET_TCB;
             }
             else if (opts.FunctionButton == true)
             {
                 if (inputValue != string.Empty)
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.SET_FUC;
+                    action.type = (int)Action_Type.SET_FUC;
                 else
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.GET_FUC;
+                    action.type = (int)Action_Type.GET_FUC;
             }
             else if (opts.LedMode == true)
             {
@@ -201,24 +201,24 @@ namespace OsdExample_CSharp
                         Environment.Exit(1);
                     }
                     else
-                        action.type = (int)OsdExample_CSharp.Program.Action_Type.SET_LED;
+                        action.type = (int)Action_Type.SET_LED;
                 }
                 else
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.GET_LED;
+                    action.type = (int)Action_Type.GET_LED;
             }
             else if (opts.PanelTouchControl == true)
             {
                 if (inputValue != string.Empty)
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.SET_PTC;
+                    action.type = (int)Action_Type.SET_PTC;
                 else
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.GET_PTC;
+                    action.type = (int)Action_Type.GET_PTC;
             }
             else if (opts.OSDConfig == true)
             {
                 if (inputValue != string.Empty)
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.SET_OSD;
+                    action.type = (int)Action_Type.SET_OSD;
                 else
-                    action.type = (int)OsdExample_CSharp.Program.Action_Type.GET_OSD;
+                    action.type = (int)Action_Type.GET_OSD;
             }
                 
 
@@ -233,7 +233,7 @@ namespace OsdExample_CSharp
         }
 
 
-        static void DoAction(OsdExample_CSharp.Program.Action_Struct action)
+        static void DoAction(Action_Struct action)
         {
             int ledmode = 0;
             // Capacity 512 is the room the native calls may write into. With CharSet.Ansi, the
